@@ -1,0 +1,1 @@
+namespace Microsoft.Practices.CompositeUI { internal class Probe { } }
