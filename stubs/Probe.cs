@@ -1,1 +1,0 @@
-namespace Microsoft.Practices.CompositeUI { internal class Probe { } }
