@@ -305,14 +305,14 @@ namespace FTM.UI.MediaModule
 
         private void sendMediaErrorReportToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            // Send passes false and export passes true here. This is the reverse of the item and
-            // usage report handlers.
-            _presenter.ShareMediaErrorReport(false);
+            // Send passes true and export passes false, as the item and usage report handlers do
+            // (the two values were swapped).
+            _presenter.ShareMediaErrorReport(true);
         }
 
         private void exportMediaErrorReportToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            _presenter.ShareMediaErrorReport(true);
+            _presenter.ShareMediaErrorReport(false);
         }
 
         protected override void Dispose(bool disposing)

@@ -6,15 +6,12 @@ using FTM.Data.NextDB;
 using FTM.Shared;
 using FTM.Shared.Utils;
 using FTM.UI.Common;
-using FTM.UI.Common.Dialogs;
 using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.CompositeUI.Commands;
 using Microsoft.Practices.CompositeUI.EventBroker;
 using Microsoft.Practices.SmartClient.Library;
 using TaldaTor.Shared;
 using TaldaTor.Shared.Interfaces;
-using Sync.SMK;
-using WebServiceProxies;
 
 namespace FTM.UI.MediaModule
 {

@@ -14,7 +14,6 @@ using FTM.UI.Common;
 using FTM.Shared;
 using TaldaTor.Shared;
 using FTM.Shared.Utils;
-using FTM.Shared.Interfaces;
 
 
 

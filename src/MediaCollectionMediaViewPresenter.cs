@@ -5,26 +5,21 @@ using System.Threading.Tasks;
 using FTM.Connectivity;
 using FTM.Data.Sort;
 using FTM.Media.Views;
-using FTM.Services;
 using FTM.Shared;
 using FTM.Shared.Services;
 using FTM.UI.Common;
-using FTM.UI.Common.Controls.Events;
 using FTM.UI.Common.CustomMessageBoxes;
 using FTM.UI.Common.Services;
 using FTM.UI.Common.ProgramSettingsInfoChanged;
 using FTM.UI.MediaModule.Views;
-using FTM.UI.PeopleModule.Services;
-using FTM.UI.PlanModule.Views;
 using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.CompositeUI.EventBroker;
 using Microsoft.Practices.CompositeUI.Services;
 using Microsoft.Practices.SmartClient.Library;
-using WebServiceProxies;
 using System.IO;
 using System.Windows.Forms;
 using System.Linq;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 
 namespace FTM.UI.MediaModule
 {

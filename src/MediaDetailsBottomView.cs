@@ -9,7 +9,7 @@ using FTM.UI.Common;
 using FTM.UI.Common.ProgramSettingsInfoChanged;
 using System.Windows.Forms.VisualStyles;
 using Microsoft.Practices.CompositeUI.EventBroker;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 
 namespace FTM.UI.MediaModule
 {

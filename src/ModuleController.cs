@@ -14,7 +14,6 @@ using FTM.Media.Views;
 using FTM.Shared;
 using FTM.Shared.Controls;
 using FTM.Shared.Controls.ImageProcessing;
-using FTM.Shared.Forms;
 using FTM.Shared.Utils;
 using FTM.Sources.Views;
 using FTM.UI.Common;
@@ -26,7 +25,8 @@ using Microsoft.Practices.SmartClient.Library;
 using Microsoft.Practices.SmartClient.Library.Commands;
 using TaldaTor.Shared;
 using TaldaTor.Shared.Interfaces;
-using Sync.JALTALOR;
+using Settings = FTM.Shared.Settings;
+using ImageUtils = FTM.Shared.Controls.ImageProcessing.ImageUtils;
 
 namespace FTM.UI.MediaModule
 {
@@ -115,8 +115,8 @@ namespace FTM.UI.MediaModule
             mediaLinkToPerson.State["MediaLinkToPerson"] = workItem.State["MediaLinkToPerson"];
             mediaLinkToPerson.Run();
             // The chosen container is copied out before Terminate, while the dialog's state is
-            // still reachable.
-            WorkItem.State["SelectedMediaContainer"] = mediaLinkToPerson.State["SelectedMediaContainer"];
+            // still reachable, to the active work item (not this module's), where callers read it.
+            workItem.State["SelectedMediaContainer"] = mediaLinkToPerson.State["SelectedMediaContainer"];
             mediaLinkToPerson.Terminate();
         }
         #endregion
@@ -131,7 +131,8 @@ namespace FTM.UI.MediaModule
             linkToSource.State["SelectedCitation"] = workItem.State["SelectedCitation"];
             linkToSource.State["SelectedMedia"] = this.mediaCollection.Selected;
             linkToSource.Run();
-            WorkItem.State["SelectedMediaContainer"] = linkToSource.State["SelectedMediaContainer"];
+            // As for the person link: to the active work item, so the caller selects the new link.
+            workItem.State["SelectedMediaContainer"] = linkToSource.State["SelectedMediaContainer"];
             ICitation citation = linkToSource.Controller.Source;
             IList<IMedia> media = linkToSource.Controller.Media;
             linkToSource.Terminate();

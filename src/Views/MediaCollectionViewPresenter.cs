@@ -2,7 +2,7 @@ using FTM.Shared;
 using FTM.UI.Common;
 using Microsoft.Practices.CompositeUI.EventBroker;
 using Microsoft.Practices.SmartClient.Library;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 
 namespace FTM.UI.MediaModule.Views
 {
