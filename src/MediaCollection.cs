@@ -59,11 +59,12 @@ namespace FTM.UI.MediaModule
         }
 
         /// <summary>
-        /// A copy of the selection, so receivers cannot change it; null when nothing is selected.
+        /// A copy of the selection, so receivers cannot change it; empty when nothing is selected
+        /// (the thumbnail presenter counts it).
         /// </summary>
         public IList<IMedia> CloneSelected()
         {
-            return this.Selected == null ? null : new List<IMedia>(this.Selected);
+            return new List<IMedia>(this.Selected ?? new IMedia[0]);
         }
 
         /// <summary>

@@ -65,6 +65,9 @@ namespace Microsoft.Practices.CompositeUI.UIElements
                 throw new ArgumentException("Only tool strip items can be added to a site.");
             }
 
+            // WinForms on .NET takes an item out of the strip that held it; Mono leaves it there,
+            // and that strip keeps laying it out over the host's first item.
+            item.Owner?.Items.Remove(item);
             if (strip != null)
             {
                 strip.Items.Add(item);

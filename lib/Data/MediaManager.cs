@@ -245,6 +245,8 @@ namespace FTM.Data.Sort
         private readonly bool sortByCaption;
         private int references = 1;
         private volatile IList<IMedia> items;
+        // The last change asked for; each change runs after it.
+        private Task last = Task.CompletedTask;
 
         /// <param name="query">Gives the media of the list.</param>
         /// <param name="resolve">Finds a media by ID for SetFilteredIds.</param>
@@ -303,12 +305,12 @@ namespace FTM.Data.Sort
 
         public Task SetFilteredIds(List<int> ids)
         {
-            return Task.Run(() => this.Set(ids.Distinct().Select(this.resolve).Where(m => m != null)));
+            return this.Queue(() => ids.Distinct().Select(this.resolve).Where(m => m != null));
         }
 
         public Task Update()
         {
-            return Task.Run(() => this.Set(this.query()));
+            return this.Queue(this.query);
         }
 
         public void AddRef()
@@ -335,6 +337,18 @@ namespace FTM.Data.Sort
                 case MediaFileFilter.Photos: return MediaFileTypes.IsImage(media.Filename);
                 case MediaFileFilter.Stories: return MediaFileTypes.IsStory(media.Filename);
                 default: return true;
+            }
+        }
+
+        /// <summary>
+        /// Runs the change on a pool thread after those asked for before it, so that when several
+        /// owners change one list at once the last call's media stay, whichever query is slower.
+        /// </summary>
+        private Task Queue(Func<IEnumerable<IMedia>> media)
+        {
+            lock (this.query)
+            {
+                return this.last = this.last.ContinueWith(t => this.Set(media()), CancellationToken.None, TaskContinuationOptions.None, TaskScheduler.Default);
             }
         }
 

@@ -12,6 +12,7 @@ namespace FTM.UI.Common
     public class ButtonPanel : UserControl
     {
         private const int ButtonSize = 40;
+        private const int ButtonWidth = 56;
         private const int Gap = 4;
 
         private readonly IContainer components = new Container();
@@ -27,23 +28,25 @@ namespace FTM.UI.Common
         {
             this.imageListButtonPanel = new ImageList(this.components) { ColorDepth = ColorDepth.Depth32Bit, ImageSize = new Size(32, 32) };
             this.SuspendLayout();
-            this.buttonAdd = this.AddButton("buttonAdd", 0);
-            this.buttonDelete = this.AddButton("buttonDelete", 1);
-            this.buttonPrint = this.AddButton("buttonPrint", 2);
-            this.buttonShare = this.AddButton("buttonShare", 3);
-            this.buttonColors = this.AddButton("buttonColors", 0);
-            this.Size = new Size(5 * (ButtonSize + Gap) + Gap, ButtonSize + 2 * Gap);
-            this.buttonColors.Left = this.Width - ButtonSize - Gap;
+            this.buttonAdd = this.AddButton("buttonAdd", 0, "Add");
+            this.buttonDelete = this.AddButton("buttonDelete", 1, "Delete");
+            this.buttonPrint = this.AddButton("buttonPrint", 2, "Print");
+            this.buttonShare = this.AddButton("buttonShare", 3, "Share");
+            this.buttonColors = this.AddButton("buttonColors", 0, "Colors");
+            this.Size = new Size(5 * (ButtonWidth + Gap) + Gap, ButtonSize + 2 * Gap);
+            this.buttonColors.Left = this.Width - ButtonWidth - Gap;
             this.buttonColors.Anchor = AnchorStyles.Top | AnchorStyles.Right;
             this.ResumeLayout(false);
         }
 
-        private Button AddButton(string name, int position)
+        private Button AddButton(string name, int position, string text)
         {
+            // The artwork is blank (GlobalResources), so a flat, borderless button shows only its text.
             var button = new Button
             {
                 Name = name,
-                Bounds = new Rectangle(Gap + position * (ButtonSize + Gap), Gap, ButtonSize, ButtonSize),
+                Text = text,
+                Bounds = new Rectangle(Gap + position * (ButtonWidth + Gap), Gap, ButtonWidth, ButtonSize),
                 FlatStyle = FlatStyle.Flat,
                 ImageList = this.imageListButtonPanel,
                 TabIndex = position

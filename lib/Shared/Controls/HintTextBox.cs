@@ -100,6 +100,10 @@ namespace FTM.Shared.Controls
 
         protected override void OnLeave(System.EventArgs e)
         {
+            // Mono raises Leave on a focused box while it is disposed, after its view let go of
+            // the presenter; the view's Leave handler must not run then.
+            if (this.Disposing)
+                return;
             base.OnLeave(e);
             this.Invalidate();
         }

@@ -49,6 +49,30 @@ namespace FTM.Shared.Controls
         /// <summary>Selected rows take the settings' colours instead of the system highlight.</summary>
         public bool UseThemedColor { get; set; }
 
+        private VirtualItemCollection items;
+
+        /// <summary>
+        /// Mono refuses Items.Clear on a virtual list, which .NET lets pass; the callers clear after
+        /// setting VirtualListSize to 0.
+        /// </summary>
+        public new VirtualItemCollection Items => this.items ?? (this.items = new VirtualItemCollection(this));
+
+        public class VirtualItemCollection : ListViewItemCollection
+        {
+            private readonly ListView owner;
+
+            public VirtualItemCollection(ListView owner) : base(owner)
+            {
+                this.owner = owner;
+            }
+
+            public new void Clear()
+            {
+                if (!this.owner.VirtualMode)
+                    base.Clear();
+            }
+        }
+
         /// <summary>Raised for every cell to be drawn.</summary>
         public event EventHandler<DrawThemedListViewSubItemEventArgs> DrawListSubItem;
 
@@ -155,30 +179,6 @@ namespace FTM.Shared.Controls
     public class ColorCodingListView : ThemedListView
     {
         private const int ColorColumnWidth = 60;
-        private VirtualItemCollection items;
-
-        /// <summary>
-        /// Mono refuses Items.Clear on a virtual list, which .NET lets pass; the callers clear after
-        /// setting VirtualListSize to 0.
-        /// </summary>
-        public new VirtualItemCollection Items => this.items ?? (this.items = new VirtualItemCollection(this));
-
-        public class VirtualItemCollection : ListViewItemCollection
-        {
-            private readonly ListView owner;
-
-            public VirtualItemCollection(ListView owner) : base(owner)
-            {
-                this.owner = owner;
-            }
-
-            public new void Clear()
-            {
-                if (!this.owner.VirtualMode)
-                    base.Clear();
-            }
-        }
-
         /// <summary>The column of the names.</summary>
         public int NameColumnIndex => 0;
 
