@@ -19,7 +19,7 @@ namespace MediaModule.Tests
 {
     /// <summary>
     /// The program as the host joins it (Shell's MainForm: root work item, services, MediaCommands,
-    /// Module.Load, "Media_View"), on a tree the test writes, run on a UI thread of its own.
+    /// Module.Load, "Media_View"), on a tree the test writes, run on the UI thread all tests share.
     /// </summary>
     public sealed class Host
     {

@@ -102,13 +102,22 @@ namespace MediaModule.Tests
         {
             h.OnDialog(f =>
             {
-                if (files.Length == 0)
+                // Mono's dialog hangs when closed while it still fills its file list: wait until the list stays the same.
+                int last = -1, same = 0, ticks = 0;
+                var wait = new System.Windows.Forms.Timer { Interval = 100 };
+                wait.Tick += (s, e) =>
                 {
-                    f.DialogResult = DialogResult.Cancel;
-                    return;
-                }
-                Host.All<ComboBox>(f).First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = files.Length == 1 ? files[0] : string.Join(" ", files.Select(p => "\"" + p + "\""));
-                Host.All<Button>(f).First(b => b.Text == "Open").PerformClick();
+                    int count = Host.All<ListView>(f).Sum(l => l.Items.Count);
+                    same = count == last && count > 0 ? same + 1 : 0;
+                    last = count;
+                    if (same < 3 && ++ticks < 30)
+                        return;
+                    wait.Dispose();
+                    if (files.Length > 0)
+                        Host.All<ComboBox>(f).First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = files.Length == 1 ? files[0] : string.Join(" ", files.Select(p => "\"" + p + "\""));
+                    Host.All<Button>(f).First(b => b.Text == (files.Length > 0 ? "Open" : "Cancel")).PerformClick();
+                };
+                wait.Start();
             });
         }
 
@@ -270,16 +279,8 @@ namespace MediaModule.Tests
 
                 Select(h, "Garden");
                 string found = NewFile(h, "found.png");
-                Func<IMedia, string> locate = FindMediaHelper.LocateFile;
-                FindMediaHelper.LocateFile = m => found;
-                try
-                {
-                    Click(h, "menuFindMissingMedia");
-                }
-                finally
-                {
-                    FindMediaHelper.LocateFile = locate;
-                }
+                Pick(h, found);
+                Click(h, "menuFindMissingMedia");
                 Assert.Equal("media/found.png", (string)h.Saved(6).Attribute("file"));
                 Assert.False(enabled("menuFindMissingMedia"));
 
@@ -327,13 +328,13 @@ namespace MediaModule.Tests
                 Assert.True(h.Until(() => Captions(h).Length == 6 && Selected(h).SequenceEqual(new[] { "Census 1911" })));
                 Assert.NotNull(h.Find<MediaCollectionListView>());
 
-                // A refresh in the details view runs the filter again: media added without an event show.
+                // A refresh in the details view runs the filter again: media added without an event count.
                 h.Data.AddMedia(NewFile(h, "quiet.png"), null);
                 h.Item("menuViewDetails").PerformClick();
+                h.Pump();
+                Assert.Equal("2 / 6", h.Item("lblPosition").Text);
                 events.RefreshAll();
-                h.Execute("Media_View");
-                h.Root.Commands["Media_ViewCollection"].Execute();
-                Assert.True(h.Until(() => Captions(h).Contains("quiet")));
+                Assert.True(h.Until(() => h.Item("lblPosition").Text == "2 / 7"));
 
                 events.Close();
                 h.Pump();
@@ -371,32 +372,6 @@ namespace MediaModule.Tests
             });
         }
         #endregion
-
-        [Fact]
-        public void ProbeDialog()
-        {
-            Host.Run(h =>
-            {
-                string v = Environment.GetEnvironmentVariable("T4V") ?? "";
-                string found = NewFile(h, "found.png");
-                string answer = v.Contains("r") ? "found.png" : found;
-                if (v.Contains("q")) answer = "\"" + answer + "\"";
-                h.OnDialog(f =>
-                {
-                    Host.All<ComboBox>(f).First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = answer;
-                    Host.All<Button>(f).First(b => b.Text == "Open").PerformClick();
-                });
-                using (var dialog = new OpenFileDialog())
-                {
-                    if (v.Contains("m")) dialog.Multiselect = true;
-                    if (v.Contains("t")) dialog.Title = "Locate";
-                    if (v.Contains("n")) dialog.FileName = "garden.png";
-                    if (v.Contains("f")) dialog.Filter = "*.png|*.png|All files|*.*";
-                    if (v.Contains("d")) dialog.InitialDirectory = Path.GetDirectoryName(found);
-                    File.AppendAllText("/tmp/t4-trace.txt", v + " " + dialog.ShowDialog() + " " + dialog.FileName + "\n");
-                }
-            });
-        }
 
         #region Rules
         [Fact]
