@@ -6,7 +6,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml.Linq;
-using FTM.Data;
 using FTM.Data.Sort;
 using FTM.Media;
 using FTM.Shared;
@@ -46,7 +45,6 @@ namespace MediaModule.Tests
             [EventSubscription("MediaLinkDeleted")] public void L(object s, EventArgs e) => this.Add("MediaLinkDeleted", e);
             [EventSubscription("MediaSizeChanged")] public void M(object s, EventArgs e) => this.Add("MediaSizeChanged", e);
             [EventSubscription("GlobalRefresh")] public void N(object s, EventArgs e) => this.Add("GlobalRefresh", e);
-            [EventSubscription("MediaDeleted")] public void O(object s, EventArgs e) => this.Add("MediaDeleted", e);
 
             [EventPublication("MediaAdded")] public event EventHandler<MediaEventArgs> Added;
             [EventPublication("MediaRemove")] public event EventHandler<MediaEventArgs> Removed;
@@ -352,22 +350,27 @@ namespace MediaModule.Tests
             {
                 Events events = Record(h);
                 var captions = new List<string>();
-                Answer(h, DialogResult.OK, captions);
-                h.Item("btnDownloadMedia").PerformClick();
                 h.Item("btnMediaInfo").Visible = true;
                 Answer(h, DialogResult.OK, captions);
                 h.Item("btnMediaInfo").PerformClick();
-                GlobalVars.MediaTransferInProgress = true;
                 try
                 {
+                    GlobalVars.MediaTransferInProgress = true;
                     Answer(h, DialogResult.OK, captions);
+                    h.Item("btnDownloadMedia").PerformClick();
+                    GlobalVars.MediaTransferInProgress = false;
+                    // With downloads allowed, only the refused sign-in stops it.
+                    Settings.Default.SyncCanDownloadVeldaniaCitationMedia = true;
+                    Answer(h, DialogResult.OK, captions);
+                    Answer(h, DialogResult.Cancel, captions);
                     h.Item("btnDownloadMedia").PerformClick();
                 }
                 finally
                 {
                     GlobalVars.MediaTransferInProgress = false;
+                    Settings.Default.SyncCanDownloadVeldaniaCitationMedia = false;
                 }
-                Assert.Equal(new[] { GlobalStrings.DownloadAncestryCitationMedia, GlobalStrings.NoNetworkAlertTitle, GlobalStrings.MediaIsDownloading }, captions);
+                Assert.Equal(new[] { GlobalStrings.NoNetworkAlertTitle, GlobalStrings.MediaIsDownloading, GlobalStrings.DownloadAncestryCitationMedia }, captions);
                 Assert.Empty(events.All);
             });
         }
@@ -435,7 +438,7 @@ namespace MediaModule.Tests
                 Assert.Equal("2", (string)h.Saved(7).Element("link").Attribute("person"));
 
                 Assert.Equal(new[] { "MediaPrivatized", "MediaPrivatized", "MediaLinkAdded", "MediaLinkDeleted", "MediaChanged", "MediaSizeChanged", "MediaAdded" },
-                    events.All.Select(e => e.Item1).Where(t => t != "MediaDeleted"));
+                    events.All.Select(e => e.Item1));
                 Assert.Equal(MediaSize.Large, events.Last<EventArgs<MediaSize>>("MediaSizeChanged").Data);
                 Assert.Equal(2, events.Last<MediaEventArgs>("MediaAdded").Media.Count);
             });
