@@ -217,12 +217,11 @@ namespace TaldaTor.Shared.Utils
     /// </summary>
     public static class MediaFileTypes
     {
-        private static readonly string[] imageExtensions = { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".tif", ".tiff" };
         private static readonly string[] storyExtensions = { ".txt", ".rtf", ".doc", ".docx", ".odt" };
 
         public static bool IsImage(string filename)
         {
-            return HasExtension(filename, imageExtensions);
+            return FTM.Shared.ImageUtils.IsImage(filename);
         }
 
         public static bool IsStory(string filename)
