@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Resources;
 using System.Windows.Forms;
+using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.CompositeUI.Commands;
 using Microsoft.Practices.CompositeUI.Utility;
 
@@ -152,8 +154,9 @@ namespace Microsoft.Practices.SmartClient.Library.Commands
     }
 
     /// <summary>
-    /// Binds like <see cref="CommandHandlerAttribute"/>; the resource type is where the page title
-    /// (the resource named like the command) comes from. No navigation history is kept.
+    /// Binds like <see cref="CommandHandlerAttribute"/>; each run of the command records a point in
+    /// the <see cref="NavigationHistory"/>. The resource type is where the page title (the resource
+    /// named like the command) comes from.
     /// </summary>
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
     public class NavigationHandlerAttribute : CommandHandlerAttribute
@@ -165,5 +168,69 @@ namespace Microsoft.Practices.SmartClient.Library.Commands
         }
 
         public Type ResourceType { get; private set; }
+
+        public string PageTitle
+        {
+            get { return new ResourceManager(this.ResourceType).GetString(this.CommandName); }
+        }
+    }
+
+    /// <summary>
+    /// The navigation points in the order they were reached, and the current one. Going back or
+    /// forward runs a point's command again without recording it; a new point drops those ahead.
+    /// </summary>
+    public class NavigationHistory
+    {
+        private readonly List<KeyValuePair<string, string>> points = new List<KeyValuePair<string, string>>();
+        private int current = -1;
+        private bool going;
+
+        /// <summary>Raised when a point is recorded or the current point moves.</summary>
+        public event EventHandler Changed;
+
+        [ServiceDependency]
+        public WorkItem WorkItem { get; set; }
+
+        /// <summary>Whether there is a point that many steps from the current one (-1 back, 1 forward).</summary>
+        public bool CanGo(int step)
+        {
+            int index = this.current + step;
+            return index >= 0 && index < this.points.Count;
+        }
+
+        /// <summary>The page title of the point that many steps away, or null when there is none.</summary>
+        public string PageTitle(int step)
+        {
+            return this.CanGo(step) ? this.points[this.current + step].Value : null;
+        }
+
+        public void Go(int step)
+        {
+            this.current += step;
+            this.going = true;
+            try
+            {
+                this.WorkItem.Commands[this.points[this.current].Key].Execute();
+            }
+            finally
+            {
+                this.going = false;
+            }
+
+            this.Changed?.Invoke(this, EventArgs.Empty);
+        }
+
+        internal void Record(string commandName, string pageTitle)
+        {
+            if (this.going)
+            {
+                return;
+            }
+
+            this.points.RemoveRange(this.current + 1, this.points.Count - this.current - 1);
+            this.points.Add(new KeyValuePair<string, string>(commandName, pageTitle));
+            this.current++;
+            this.Changed?.Invoke(this, EventArgs.Empty);
+        }
     }
 }

@@ -5,6 +5,7 @@ using System.Reflection;
 using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.CompositeUI.Commands;
 using Microsoft.Practices.CompositeUI.EventBroker;
+using Microsoft.Practices.SmartClient.Library.Commands;
 
 namespace Microsoft.Practices.ObjectBuilder
 {
@@ -145,6 +146,18 @@ namespace Microsoft.Practices.ObjectBuilder
                 foreach (CommandHandlerAttribute attribute in method.GetCustomAttributes(typeof(CommandHandlerAttribute), true))
                 {
                     var handler = (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), item, method);
+                    var navigation = attribute as NavigationHandlerAttribute;
+                    if (navigation != null)
+                    {
+                        // Recorded once the handler has shown the page, in the history the host keeps.
+                        EventHandler show = handler;
+                        handler = (sender, e) =>
+                        {
+                            show(sender, e);
+                            workItem.RootWorkItem.Services.Get<NavigationHistory>()?.Record(navigation.CommandName, navigation.PageTitle);
+                        };
+                    }
+
                     Command command = workItem.Commands[attribute.CommandName];
                     command.ExecuteAction += handler;
                     unwire.Add(() => command.ExecuteAction -= handler);

@@ -89,7 +89,7 @@ namespace MediaModule.Tests
                 var view = (ToolStripMenuItem)menu.Items[0];
                 var viewItem = (ToolStripMenuItem)view.DropDownItems[0];
                 var media = (ToolStripMenuItem)h.Item("mediaMenu");
-                ToolStripButton button = Host.All<ToolStrip>(h.Form).First(s => s.Parent == h.Form && !(s is MenuStrip)).Items.OfType<ToolStripButton>().Single();
+                ToolStripButton button = Host.All<ToolStrip>(h.Form).First(s => s.Parent == h.Form && !(s is MenuStrip)).Items.OfType<ToolStripButton>().Single(b => b.Text == "Media");
                 Assert.Equal(Keys.Control | Keys.D4, viewItem.ShortcutKeys);
                 Assert.Same(media, menu.Items[1]);
                 Assert.Same(menu, media.GetCurrentParent());
@@ -110,18 +110,33 @@ namespace MediaModule.Tests
         }
 
         [Fact]
-        public void ViewDetailsOpensOnTheSelectionAndSortedListAndMediaViewReturnsToIt()
+        public void ViewDetailsOpensOnTheSelectionAndSortedListAndBackForwardAndMediaViewReturn()
         {
             Host.Run(h =>
             {
                 Func<string> position = () => Text(h, "lblPosition");
+                ToolStripItem back = h.Item("navigateBack"), forward = h.Item("navigateForward");
+                Action go = () => { back.PerformClick(); h.Pump(); };
                 Pick(h, 3);
-                h.Item("menuViewDetails").PerformClick();
+                Host.All<Button>(h.Form).First(b => b.Text == "View details").PerformClick();
                 h.Pump();
                 Assert.Equal("4 / 6", position());
                 Assert.Equal("John Smith", In<TextBox>(Deck(h), "textBoxCaption").Text);
+                Assert.True(back.Enabled && !forward.Enabled);
+                Assert.Equal("Media Collection", back.ToolTipText);
 
-                h.Execute("Media_ViewCollection");
+                // Back shows the collection as it was, Forward details again; neither adds a point.
+                go();
+                Assert.NotEmpty(Host.All<MediaCollectionListView>(Deck(h)));
+                Assert.Equal(new[] { 3 }, Thumbs(h).SelectedIndices.Cast<int>());
+                Assert.True(forward.Enabled && !back.Enabled);
+                Assert.Equal("Media Details", forward.ToolTipText);
+                forward.PerformClick();
+                h.Pump();
+                Assert.Equal("4 / 6", position());
+                Assert.True(back.Enabled && !forward.Enabled);
+
+                go();
                 Show(h, MediaListFilterType.MediaCategory, 1);
                 Pick(h, 0);
                 In<PictureBox>(Deck(h), "imgMedia").ContextMenuStrip.Items["viewDetailsToolStripMenuItem"].PerformClick();
@@ -129,16 +144,17 @@ namespace MediaModule.Tests
                 Assert.Equal("1 / 2", position());
                 Assert.Equal("Garden", In<TextBox>(Deck(h), "textBoxCaption").Text);
 
-                h.Root.WorkItems.AddNew<WorkItem>().Activate();
-                h.Execute("Media_View");
-                Assert.Equal("1 / 2", position());
-
-                h.Execute("Media_ViewCollection");
+                go();
                 Pick(h, 1);
                 Raise(Thumbs(h), "OnKeyDown", new KeyEventArgs(Keys.Enter));
                 h.Pump();
                 Assert.Equal("2 / 2", position());
                 Assert.Equal("John Smith", In<TextBox>(Deck(h), "textBoxCaption").Text);
+                Assert.True(back.ToolTipText == "Media Collection" && !forward.Enabled, "A new point drops the one ahead");
+
+                h.Root.WorkItems.AddNew<WorkItem>().Activate();
+                h.Execute("Media_View");
+                Assert.Equal("2 / 2", position());
             });
         }
 

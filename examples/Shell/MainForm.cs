@@ -10,6 +10,7 @@ using FTM.UI.MediaModule;
 using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.CompositeUI.EventBroker;
 using Microsoft.Practices.CompositeUI.WinForms;
+using Microsoft.Practices.SmartClient.Library.Commands;
 using TaldaTor.Shared.Interfaces;
 
 namespace Shell
@@ -50,6 +51,8 @@ namespace Shell
             root.Services.Add<ISyncService>(new SyncService());
             root.Services.Add<ILocatorService>(new LocatorService());
             root.Services.Add<IFTMMessageBoxService>(new MessageBoxService());
+            var history = root.Services.AddNew<NavigationHistory>();
+            toolbar.Items.AddRange(new ToolStripItem[] { NavigationButton("Back", -1, history), NavigationButton("Forward", 1, history), new ToolStripSeparator() });
             root.UIExtensionSites.RegisterSite("MainToolbar", toolbar);
             root.UIExtensionSites.RegisterSite("ViewMenu", viewMenu);
             root.UIExtensionSites.RegisterSite("EndMenu", menu.Items);
@@ -60,6 +63,22 @@ namespace Shell
             this.module = root.Items.AddNew<Module>();
             this.module.Load();
             root.Commands["Media_View"].Execute();
+        }
+
+        /// <summary>
+        /// Goes that many steps through the navigation history; off at its end, with the page it
+        /// leads to as its tooltip.
+        /// </summary>
+        private static ToolStripButton NavigationButton(string text, int step, NavigationHistory history)
+        {
+            var button = new ToolStripButton(text) { Name = "navigate" + text, Enabled = false };
+            button.Click += (sender, e) => history.Go(step);
+            history.Changed += (sender, e) =>
+            {
+                button.Enabled = history.CanGo(step);
+                button.ToolTipText = history.PageTitle(step);
+            };
+            return button;
         }
 
         protected override void OnFormClosing(FormClosingEventArgs e)
