@@ -882,6 +882,8 @@ namespace FTM.UI.MediaModule
             this.WorkItem.RootWorkItem.Commands["MediaThumbnailMedium"].AddInvoker(this.thumbnailMenu.DropDownItems["menuThumbnailSizeMedium"], "Click");
             this.WorkItem.RootWorkItem.Commands["MediaThumbnailLarge"].AddInvoker(this.thumbnailMenu.DropDownItems["menuThumbnailSizeLarge"], "Click");
             this.WorkItem.RootWorkItem.Commands["MediaThumbnailExtraLarge"].AddInvoker(this.thumbnailMenu.DropDownItems["menuThumbnailSizeExtraLarge"], "Click");
+            // The tick starts on the stored size, as a choice in the menu would set it.
+            this.MediaSizeChanged(this, new EventArgs<MediaSize>((MediaSize)Settings.Default.MediaSizeInTabPanel));
 
             // The media menu command stays unavailable until this work item is activated. The
             // activation handlers switch it on and off.

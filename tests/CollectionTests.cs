@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -285,6 +286,21 @@ namespace MediaModule.Tests
                 Assert.True(menu("Icon").Checked && !menu("Large").Checked);
                 Assert.Equal((int)MediaSize.Icon, FTM.Shared.Settings.Default.MediaSizeInTabPanel);
                 Assert.Equal(6, Thumbs(h).Items.Count);
+
+                // A normal close stores the values as set, and the next start ticks the stored size.
+                h.Form.Close();
+                FTM.Shared.Settings.Default.Reload();
+                Assert.Equal((int)MediaSize.Icon, FTM.Shared.Settings.Default.MediaSizeInTabPanel);
+                Assert.Equal(3, FTM.Shared.Settings.Default.LastUsedWS);
+                Assert.Equal(Color.FromArgb(230, 228, 208), FTM.Shared.Settings.Default.BackgroundPanel);
+                using (var again = new Shell.MainForm(DataManager.Open(h.TreePath)))
+                {
+                    again.Show();
+                    h.Pump();
+                    var sizes = (ToolStripMenuItem)((ToolStripMenuItem)again.MainMenuStrip.Items["mediaMenu"]).DropDownItems["menuThumbnailSize"];
+                    Assert.Equal(new[] { true, false }, new[] { "Icon", "Medium" }.Select(n => ((ToolStripMenuItem)sizes.DropDownItems["menuThumbnailSize" + n]).Checked));
+                    Assert.Equal(32, In<ListView>(again, "listViewMedia").LargeImageList.ImageSize.Width);
+                }
             });
         }
 

@@ -13,6 +13,24 @@ namespace FTM.Shared
         /// <summary>The one settings instance of the program.</summary>
         public static Settings Default => defaultInstance;
 
+        /// <summary>
+        /// Mono writes a setting that still holds its default, or that was never read, as an empty
+        /// value, which reads back as Color.Empty or not at all; such settings are given their
+        /// default's text first.
+        /// </summary>
+        public override void Save()
+        {
+            foreach (SettingsPropertyValue value in this.PropertyValues)
+            {
+                if (value.UsingDefaultValue || string.IsNullOrEmpty(value.SerializedValue as string))
+                {
+                    value.SerializedValue = value.Property.DefaultValue;
+                }
+            }
+
+            base.Save();
+        }
+
         #region Colours
 
         [UserScopedSetting, DefaultSettingValue("230, 228, 208")]
