@@ -192,12 +192,12 @@ namespace FTM.UI.MediaModule
                 string filename = viewPresenter.MediaItem.Filename;
                 string path = string.Empty;
 
-                // The name is split at the last backslash, so "C:\Photos\a.jpg" shows "a.jpg" with
-                // the folder "C:\Photos". A name with no backslash keeps an empty folder, and the
-                // watcher is then turned off.
-                if (filename.IndexOf("\\") > -1)
+                // The name is split at the last directory separator, so "C:\Photos\a.jpg" shows
+                // "a.jpg" with the folder "C:\Photos". A name with no separator keeps an empty
+                // folder, and the watcher is then turned off.
+                if (filename.IndexOf(Path.DirectorySeparatorChar) > -1)
                 {
-                    filename = filename.Substring(filename.LastIndexOf("\\") + 1);
+                    filename = filename.Substring(filename.LastIndexOf(Path.DirectorySeparatorChar) + 1);
                     path = Path.GetDirectoryName(viewPresenter.MediaItem.Filename);
                 }
 

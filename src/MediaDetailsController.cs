@@ -21,7 +21,9 @@ namespace FTM.UI.MediaModule
             this._view = new UserControl();
             this.WorkItem.Items.Add(this._view);
 
-            var split = new SplitContainer { Dock = DockStyle.Fill, Orientation = Orientation.Horizontal };
+            // The edit pane has no scroll, so it keeps the height of its controls (the lowest, the
+            // watermark panel, ends at 386) and the links and notes take the rest.
+            var split = new SplitContainer { Dock = DockStyle.Fill, Orientation = Orientation.Horizontal, Size = new System.Drawing.Size(900, 600), SplitterDistance = 390, FixedPanel = FixedPanel.Panel1 };
             Control editView = this.WorkItem.Items.AddNew<MediaDetailsEditMediaView>();
             Control bottomView = this.WorkItem.Items.AddNew<MediaDetailsBottomView>();
             editView.Dock = DockStyle.Fill;

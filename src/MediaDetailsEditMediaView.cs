@@ -300,12 +300,12 @@ namespace FTM.UI.MediaModule
 				string directory = string.Empty;
 			
 				// Get file name.
-				if (fileName.IndexOf("\\") > -1)
+				if (fileName.IndexOf(Path.DirectorySeparatorChar) > -1)
 				{
-					// A path without a backslash keeps the whole string as the name and leaves the
-					// directory empty. Directory.Exists then returns false, so the location shows
-					// in red.
-					fileName = fileName.Substring(fileName.LastIndexOf("\\") + 1);
+					// A path without a directory separator keeps the whole string as the name and
+					// leaves the directory empty. Directory.Exists then returns false, so the
+					// location shows in red.
+					fileName = fileName.Substring(fileName.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 					directory = System.IO.Path.GetDirectoryName(viewPresenter.MediaItem.Filename);
 				}
 			

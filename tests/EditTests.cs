@@ -111,6 +111,12 @@ namespace MediaModule.Tests
                 Assert.Equal("Wedding day", Get<TextBox>(facts, "textBoxCaption").Text);
                 Assert.Equal("June 1898", Get<TextBox>(facts, "textBoxDate").Text);
                 Assert.Contains("Wedding day", ListTexts(h));
+
+                // Text a box holds is drawn in the text colour; the designers' grey is the empty box's.
+                TextBox date = Get<TextBox>(facts, "textBoxDate");
+                Assert.Equal(SystemColors.WindowText, date.ForeColor);
+                date.Text = string.Empty;
+                Assert.Equal(SystemColors.GrayText, date.ForeColor);
             });
         }
 
@@ -201,8 +207,17 @@ namespace MediaModule.Tests
 
                     Assert.Equal("media/garden2.png", (string)h.Saved(6).Attribute("file"));
                     Assert.Equal(found, Media(h.Data, 6).Filename);
-                    Assert.DoesNotContain(string.Format(GlobalStrings.FileNotFoundWarning, ""), link.Text);
+                    Assert.Equal("garden2.png", link.Text);
                     Assert.Equal(Color.Blue, link.LinkColor);
+                    Assert.Equal(Path.GetDirectoryName(found), Get<LinkLabel>(facts, "labelLocationPath").Text);
+
+                    // The watcher follows the file on disk; details shows the same links, in full at the default size.
+                    File.Move(found, found + ".moved");
+                    Assert.True(h.Until(() => link.LinkColor == Color.Red));
+                    var folder = Get<LinkLabel>(Details(h), "labelLocationPath");
+                    Assert.Equal(Path.GetDirectoryName(found), folder.Text);
+                    Control pane = h.Find<SplitContainer>().Panel1;
+                    Assert.True(pane.ClientRectangle.Contains(pane.RectangleToClient(folder.RectangleToScreen(folder.ClientRectangle))));
                 });
             }
             finally

@@ -192,7 +192,7 @@ namespace FTM.Media
                 }
                 catch (Exception x)
                 {
-                    this.ShowError(string.Format(MediaStrings.FileError, x.Message));
+                    this.ShowError(string.Format(MediaStrings.FileOpenError, x.Message));
                 }
             }
         }

@@ -15,6 +15,8 @@ namespace FTM.Media
         public static string RenameFileInvalid => "The name is not a valid file name.";
         /// <summary>{0} = the error message.</summary>
         public static string FileError => "The file could not be changed: {0}";
+        /// <summary>{0} = the error message.</summary>
+        public static string FileOpenError => "The file could not be opened: {0}";
         public static string CategoriesTitle => "Categories";
         public static string FindMediaTitle => "Find media";
         /// <summary>{0} = the media.</summary>

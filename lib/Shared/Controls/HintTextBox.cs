@@ -26,6 +26,7 @@ namespace FTM.Shared.Controls
         private Color hintColor = SystemColors.GrayText;
         private string textOnEnter;
         private bool initializing;
+        private Color emptyForeColor = SystemColors.WindowText;
 
         #endregion
 
@@ -52,6 +53,16 @@ namespace FTM.Shared.Controls
         {
             get { return this.hintColor; }
             set { this.hintColor = value; this.Invalidate(); }
+        }
+
+        /// <summary>
+        /// The colour set here (the hint's grey in the views' designers) is the empty box's; the
+        /// text the box holds is drawn in the window text colour.
+        /// </summary>
+        public override Color ForeColor
+        {
+            get { return base.ForeColor; }
+            set { this.emptyForeColor = value; this.UpdateForeColor(); }
         }
 
         /// <summary>Completion of typed text.</summary>
@@ -112,6 +123,7 @@ namespace FTM.Shared.Controls
         {
             base.OnTextChanged(e);
             // The hint shows only in an empty box, so it appears or goes with the text.
+            this.UpdateForeColor();
             this.Invalidate();
         }
 
@@ -158,5 +170,10 @@ namespace FTM.Shared.Controls
         }
 
         #endregion
+
+        private void UpdateForeColor()
+        {
+            base.ForeColor = this.TextLength > 0 ? SystemColors.WindowText : this.emptyForeColor;
+        }
     }
 }
