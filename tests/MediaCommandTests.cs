@@ -265,7 +265,8 @@ namespace MediaModule.Tests
                 Assert.False(enabled("menuRenameMedia") || ((ToolStripMenuItem)h.Item("menuPrivatizeMedia")).Checked);
 
                 Select(h, "John Smith");
-                Answer(h, DialogResult.OK, text: "johnny");
+                // Typed on the X display as a user does: the box has the focus, its text selected, and Enter accepts.
+                h.OnDialog(f => System.Diagnostics.Process.Start("xdotool", "key --delay 20 j o h n n y Return"));
                 Click(h, "menuRenameMedia");
                 Assert.True(File.Exists(Dir(h, "johnny.png")) && !File.Exists(Dir(h, "john.png")));
                 Assert.Equal("media/johnny.png", (string)h.Saved(1).Attribute("file"));

@@ -193,9 +193,15 @@ namespace MediaModule.Tests
                 go("menuEditPerson");
                 Assert.Equal(new[] { "PersonSelected 4", "EditPerson" }, calls.Calls);
 
+                // The same picker lists the places, as the facts that have one; the new fact row is selected.
+                Pick(h, "Birth of Robert");
+                Item(view, "linkToPeoplePlaces").PerformClick();
+                Assert.True(h.Until(() => list.VirtualListSize == 6 && list.SelectedIndices.Count == 1 && Row(list, list.SelectedIndices[0]).FactId == 3));
+                Assert.Contains("fact=3", Links(h.Saved(2)));
+
                 Pick(h, "Baptisms");
                 Item(view, "linkToSources").PerformClick();
-                Assert.True(h.Until(() => list.VirtualListSize == 6));
+                Assert.True(h.Until(() => list.VirtualListSize == 7));
                 Choose(view, list, d => d.OwnerType == typeof(ICitation));
                 go("menuGoto");
                 Assert.Equal(new[] { "EditSourceCitation 3" }, calls.Calls);
@@ -207,8 +213,8 @@ namespace MediaModule.Tests
                 Assert.Equal(new[] { "EditRelationship 1" }, calls.Calls);
 
                 Item(view, "tsbDetach").PerformClick();
-                Assert.True(h.Until(() => list.VirtualListSize == 5 && tab.Count == 5));
-                Assert.Equal(new[] { "relationship=1", "masterSource=2", "fact=2", "person=4", "citation=3" }, Links(h.Saved(2)));
+                Assert.True(h.Until(() => list.VirtualListSize == 6 && tab.Count == 6));
+                Assert.Equal(new[] { "relationship=1", "masterSource=2", "fact=2", "person=4", "fact=3", "citation=3" }, Links(h.Saved(2)));
             });
         }
 

@@ -18,8 +18,8 @@ namespace FTM.Media.Views
 {
     #region MediaLinkToPersonPlaceDialogController
     /// <summary>
-    /// Links the selected media to a person (State["MediaLinkToPerson"] true or unset) or to a
-    /// place, i.e. a fact that has one. The media come from State["SelectedMedia"] of this work
+    /// Links the selected media to a person or a place, i.e. a fact that has one (State["MediaLinkToPerson"]
+    /// true or unset), or to a place only (false). The media come from State["SelectedMedia"] of this work
     /// item or, as the caller leaves them, of its parent. The chosen person or fact is left in
     /// State["SelectedMediaContainer"] of both.
     /// </summary>
@@ -39,11 +39,12 @@ namespace FTM.Media.Views
             }
 
             bool toPerson = !(this.WorkItem.State["MediaLinkToPerson"] is bool person) || person;
+            IEnumerable<object> places = data.Facts.GetAll().Where(f => !string.IsNullOrEmpty(f.Place)).OrderBy(f => f.Place, StringComparer.CurrentCultureIgnoreCase);
+            // A link call offers the people first, then the places.
             PickerForm form = toPerson
-                ? new PickerForm(MediaStrings.LinkToPersonTitle, data.People.GetAll().OrderBy(p => p.ToString(PersonFormatSpecifier.LastFirst), StringComparer.CurrentCultureIgnoreCase),
-                    p => ((IPerson)p).ToString(PersonFormatSpecifier.LastFirst), null)
-                : new PickerForm(MediaStrings.LinkToPlaceTitle, data.Facts.GetAll().Where(f => !string.IsNullOrEmpty(f.Place)).OrderBy(f => f.Place, StringComparer.CurrentCultureIgnoreCase),
-                    f => PlaceText((IFact)f), null);
+                ? new PickerForm(MediaStrings.LinkToPersonTitle, data.People.GetAll().OrderBy(p => p.ToString(PersonFormatSpecifier.LastFirst), StringComparer.CurrentCultureIgnoreCase).Concat(places),
+                    o => o is IPerson p ? p.ToString(PersonFormatSpecifier.LastFirst) : PlaceText((IFact)o), null)
+                : new PickerForm(MediaStrings.LinkToPlaceTitle, places, f => PlaceText((IFact)f), null);
             using (form)
             {
                 if (form.ShowDialog() != DialogResult.OK || !(form.SelectedItem is IMediaContainer container))

@@ -150,6 +150,9 @@ namespace FTM.Media.Views
             this.loaded = this.box.Text;
             this.buttonOK.Enabled = !readOnly;
             this.AddContent(this.box);
+            // Typing goes to the box at once and replaces its text.
+            this.ActiveControl = this.box;
+            this.box.SelectAll();
         }
 
         /// <summary>

@@ -21,7 +21,7 @@ namespace FTM.Media
         public static string FindMediaTitle => "Find media";
         /// <summary>{0} = the media.</summary>
         public static string LocateFileTitle => "Locate the file of {0}";
-        public static string LinkToPersonTitle => "Link media to a person";
+        public static string LinkToPersonTitle => "Link media to a person or place";
         public static string LinkToPlaceTitle => "Link media to a place";
         /// <summary>{0} = fact type, {1} = person or couple, {2} = date.</summary>
         public static string PlaceEntry => "{0} of {1} {2}";
