@@ -158,16 +158,17 @@ namespace FTM.UI.MediaModule
         }
 
         /// <summary>
-        /// The tree keeps no colour codes, so the colour column stays hidden.
+        /// The colour column shows when any person of the tree has colour codes.
         /// </summary>
         public bool GetShowColorCodingColumn()
         {
-            return false;
+            var data = this.Data;
+            return data != null && data.People.GetAll().Any(p => data.GetPersonColors(p.ID).Any());
         }
 
         public Task<IEnumerable<Color>> GetColorsForPersonAsync(int personId)
         {
-            return Task.FromResult(Enumerable.Empty<Color>());
+            return Task.FromResult(this.Data?.GetPersonColors(personId) ?? Enumerable.Empty<Color>());
         }
 
         /// <summary>

@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using FTM.Data;
 using FTM.Data.Sort;
 using FTM.Shared;
+using FTM.Shared.Controls;
 using FTM.UI.MediaModule;
 using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.CompositeUI.WinForms;
@@ -188,8 +189,14 @@ namespace MediaModule.Tests
                 Assert.Equal("0 selected", Text(h, "lblSelectedCount"));
                 check(MediaListFilterType.LinkedPerson, 4, new[] { "Census page", "Garden", "Wedding" });
                 Assert.Equal(new[] { "William Brown", "Mary Jones", "John Smith", "Robert Smith", GlobalStrings.MediaListUnlinked }, RowTexts(h));
+                // The tree colour-codes John, so linked people show the colour column with his colours only.
+                Func<int, List<Color>> colors = row => ((PersonColorSubItem)Rows(h).Items[row].SubItems[1]).PersonColors;
+                Assert.Equal(new[] { Color.Red, ColorTranslator.FromHtml("#3366CC") }, colors(2));
+                Assert.Empty(colors(1));
+                Assert.True(Rows(h).Columns[1].Width > 0);
                 check(MediaListFilterType.ImmediateFamily, 0, new[] { "John Smith" });
                 Assert.Equal(new[] { "John Smith", "Mary Jones", "Robert Smith", GlobalStrings.MediaListUnlinked }, RowTexts(h));
+                Assert.Equal(0, Rows(h).Columns[1].Width);
 
                 // History: the media selected in this session, latest first; a row selects it in the whole tree.
                 check(MediaListFilterType.All, 0, all);

@@ -278,6 +278,7 @@ namespace MediaModule.Tests
             Assert.Equal(new[] { "Documents", "Census" }, read.Categories);
             Assert.Contains("Census", again.Categories);
             Assert.Contains("file=\"media/sub/g.png\"", File.ReadAllText(path));
+            Assert.Contains("colors=\"Red,#3366CC\"", File.ReadAllText(path));
 
             string locked = TreeFile(readOnly: true);
             var readOnly = DataManager.Open(locked);

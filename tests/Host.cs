@@ -27,7 +27,7 @@ namespace MediaModule.Tests
   <watermarks><watermark id='1' name='Archive' /><watermark id='2' name='Private' /></watermarks>
   <categories><category>Documents</category><category>Portraits</category><category>Weddings</category></categories>
   <people>
-    <person id='1' given='John' family='Smith' sex='Male'><fact id='1' type='Birth' date='1870' place='Leeds' /></person>
+    <person id='1' given='John' family='Smith' sex='Male' colors='Red,#3366CC'><fact id='1' type='Birth' date='1870' place='Leeds' /></person>
     <person id='2' given='Mary' family='Jones' sex='Female'><fact id='2' type='Birth' date='1873' place='Bradford' /></person>
     <person id='3' given='Robert' family='Smith' sex='Male'><fact id='3' type='Birth' date='1900' place='Leeds' /></person>
     <person id='4' given='William' family='Brown' sex='Male' />

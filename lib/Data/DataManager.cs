@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -25,7 +26,8 @@ namespace FTM.Data
     ///   &lt;watermarks&gt;&lt;watermark id="1" name="Family Archive"/&gt;&lt;/watermarks&gt;
     ///   &lt;categories&gt;&lt;category&gt;Portraits&lt;/category&gt;&lt;/categories&gt;
     ///   &lt;people&gt;
-    ///     &lt;person id="1" given="John" family="Smith" sex="Male"&gt;   (sex: Male, Female or Unknown)
+    ///     &lt;person id="1" given="John" family="Smith" sex="Male" colors="Red,#3366CC"&gt;   (sex: Male, Female or Unknown;
+    ///       colors: the optional colour codes, names or #RRGGBB, comma-separated)
     ///       &lt;fact id="1" type="Birth" date="3 May 1870" place="Leeds, England"/&gt;
     ///     &lt;/person&gt;
     ///   &lt;/people&gt;
@@ -106,6 +108,7 @@ namespace FTM.Data
                 Sex sex;
                 Enum.TryParse((string)e.Attribute("sex"), true, out sex);
                 var person = new DbPerson(this, (int)e.Attribute("id"), (string)e.Attribute("given"), (string)e.Attribute("family"), sex);
+                person.Colors.AddRange(((string)e.Attribute("colors") ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(c => ColorTranslator.FromHtml(c.Trim())));
                 this.people.Add(person.Id, person);
                 this.LoadFacts(e, person, person.FactList);
             }
@@ -218,7 +221,7 @@ namespace FTM.Data
                     new XElement("categories", this.categories.Select(c => new XElement("category", c))),
                     new XElement("people", this.people.GetAll().Cast<DbPerson>().Select(p => new XElement("person",
                         new XAttribute("id", p.Id), new XAttribute("given", p.Name.GivenName), new XAttribute("family", p.Name.FamilyName), new XAttribute("sex", p.Sex),
-                        SaveFacts(p.FactList)))),
+                        Attr("colors", string.Join(",", p.Colors.Select(ColorTranslator.ToHtml))), SaveFacts(p.FactList)))),
                     new XElement("relationships", this.relationships.GetAll().Cast<DbRelationship>().Select(r => new XElement("relationship",
                         new XAttribute("id", r.Id), Attr("primary", r.Primary?.ID), Attr("secondary", r.Secondary?.ID),
                         r.Children.Select(c => new XElement("child", new XAttribute("person", c.ID))),
@@ -383,6 +386,14 @@ namespace FTM.Data
         public SortedMasterSourceList GetSortedMasterSources()
         {
             return new SortedMasterSourceList(this.masterSources.GetAll());
+        }
+
+        /// <summary>
+        /// The person's colour codes, in the order of the tree file; empty when none.
+        /// </summary>
+        public IEnumerable<Color> GetPersonColors(int personId)
+        {
+            return (this.people.Get(personId) as DbPerson)?.Colors ?? Enumerable.Empty<Color>();
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
 using TaldaTor.Shared;
 using TaldaTor.Shared.CustomDataProviders;
@@ -84,6 +85,9 @@ namespace FTM.Data
         public PersonName Name { get; }
 
         public Sex Sex { get; }
+
+        /// <summary>The person's colour codes; empty when none.</summary>
+        public List<Color> Colors { get; } = new List<Color>();
 
         public IEnumerable<IFact> Facts
         {
