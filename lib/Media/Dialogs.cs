@@ -40,11 +40,11 @@ namespace FTM.Media.Views
 
             bool toPerson = !(this.WorkItem.State["MediaLinkToPerson"] is bool person) || person;
             IEnumerable<object> places = data.Facts.GetAll().Where(f => !string.IsNullOrEmpty(f.Place)).OrderBy(f => f.Place, StringComparer.CurrentCultureIgnoreCase);
+            Func<object, string> text = o => o is IPerson p ? p.ToString(PersonFormatSpecifier.LastFirst) : PlaceText((IFact)o);
             // A link call offers the people first, then the places.
             PickerForm form = toPerson
-                ? new PickerForm(MediaStrings.LinkToPersonTitle, data.People.GetAll().OrderBy(p => p.ToString(PersonFormatSpecifier.LastFirst), StringComparer.CurrentCultureIgnoreCase).Concat(places),
-                    o => o is IPerson p ? p.ToString(PersonFormatSpecifier.LastFirst) : PlaceText((IFact)o), null)
-                : new PickerForm(MediaStrings.LinkToPlaceTitle, places, f => PlaceText((IFact)f), null);
+                ? new PickerForm(MediaStrings.LinkToPersonTitle, data.People.GetAll().OrderBy(text, StringComparer.CurrentCultureIgnoreCase).Concat(places), text, null)
+                : new PickerForm(MediaStrings.LinkToPlaceTitle, places, text, null);
             using (form)
             {
                 if (form.ShowDialog() != DialogResult.OK || !(form.SelectedItem is IMediaContainer container))
