@@ -35,6 +35,7 @@ namespace FTM.UI.MediaModule
         private CancellationTokenSource _lastTaskCancelToken;
         private CancellationTokenSource _lastUpdateSelectedItemToken;
         private Task<IMediaLinksSortedByOwnerList> _lastSortingTask;
+        private Task _lastRefreshTask;
         #endregion
         #region Service Dependencies
         [ServiceDependency]
@@ -173,9 +174,10 @@ namespace FTM.UI.MediaModule
                 }
             });
 
-            // If no sort is running, the list is current, so the selection is applied at once;
-            // otherwise it waits until the sort finishes.
-            if (_lastSortingTask?.IsCompleted ?? true)
+            // If no refresh is running, the list is current, so the selection is applied at once;
+            // otherwise it waits until the refresh has shown the new list (a finished sort may not
+            // be applied yet).
+            if (_lastRefreshTask?.IsCompleted ?? true)
             {
                 updateTask();
             }
@@ -191,7 +193,7 @@ namespace FTM.UI.MediaModule
                 {
                     // Runs on the UI thread's scheduler because the continuation touches the view;
                     // a cancelled token makes the continuation itself cancelled, not thrown here.
-                    _lastSortingTask.ContinueWith((t) =>
+                    _lastRefreshTask.ContinueWith((t) =>
                     {
                         updateTask();
                         cancelToken.ThrowIfCancellationRequested();
@@ -285,6 +287,7 @@ namespace FTM.UI.MediaModule
         private Task StartRefreshLinksListAsync()
         {
             Task task = RefreshLinksListAsync();
+            _lastRefreshTask = task;
             return task;
         }
 
