@@ -305,8 +305,7 @@ namespace FTM.UI.MediaModule
 
         private void sendMediaErrorReportToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            // Send passes true and export passes false, as the item and usage report handlers do
-            // (the two values were swapped).
+            // Send passes true and export passes false, as the item and usage report handlers do.
             _presenter.ShareMediaErrorReport(true);
         }
 

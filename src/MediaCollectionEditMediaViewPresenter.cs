@@ -376,7 +376,7 @@ namespace FTM.UI.MediaModule
         internal void UpdateMediaDescription(string description)
         {   
             // check for changes before updating
-            if (String.Compare(this.mediaItem.Description, description, StringComparison.InvariantCultureIgnoreCase) != 0)
+            if (String.Compare(this.mediaItem.Description, description, StringComparison.InvariantCulture) != 0)
             {
                 // Find the media item within the correct container
 

@@ -777,6 +777,8 @@ namespace FTM.UI.MediaModule
                                 currentIndex = index + 1;
                                 break;
                             }
+                            // A match up to row 0 leaves row 0 as the first.
+                            currentIndex = index;
                         }
 
                         result = currentIndex;
@@ -960,6 +962,7 @@ namespace FTM.UI.MediaModule
             if (disposing)
             {
                 _presenter?.Dispose();
+                delayTimer.Dispose();
 
                 if (components != null)
                     components.Dispose();

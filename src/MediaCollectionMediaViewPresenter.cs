@@ -394,6 +394,7 @@ namespace FTM.UI.MediaModule
                             Height = 500,
                         };
                         mediaInfoDialog.ShowDialog();
+                        mediaInfoDialog.Dispose();
                     }
                 }
             }

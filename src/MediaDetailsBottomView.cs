@@ -223,9 +223,14 @@ namespace FTM.UI.MediaModule
                 {
                     switch (keyData)
                     {
-                        // Ctrl+Shift+PageUp and PageDown both step forward through the tabs: none
-                        // goes to links, links to notes, and notes stays put.
+                        // Ctrl+Shift+PageUp steps back: notes and none go to links, and links
+                        // stays put.
                         case Keys.PageUp | Keys.Control | Keys.Shift:
+                            if (_activeBottomView != ActiveBottomView.PeoplePlaces)
+                                tab_Click(tabLinks, EventArgs.Empty);
+                            break;
+                        // Ctrl+Shift+PageDown steps forward through the tabs: none goes to links,
+                        // links to notes, and notes stays put.
                         case Keys.PageDown | Keys.Control | Keys.Shift:
                             {
                                 switch (_activeBottomView)

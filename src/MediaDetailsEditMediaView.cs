@@ -173,6 +173,12 @@ namespace FTM.UI.MediaModule
 					components = null;
 				}
 
+				if (fileWatcher != null)
+				{
+					fileWatcher.Dispose();
+					fileWatcher = null;
+				}
+
 			    if (_watermarkMediaPanelVm != null)
 			    {
                     // Detaching the handler keeps the view model from calling back into a disposed

@@ -346,10 +346,9 @@ namespace FTM.UI.MediaModule
 
         internal void UpdateMediaDescription( string description )
         {
-            // Case-insensitive comparison, so a description that differs only in case is not
-            // saved. currentItem must not be null, and unlike the caption edit, a missing owner or
-            // managed item is not checked here.
-            if( string.Compare( currentItem.Description, description, StringComparison.InvariantCultureIgnoreCase ) != 0 )
+            // Case-sensitive, so a change of case alone is saved. currentItem must not be null, and
+            // unlike the caption edit, a missing owner or managed item is not checked here.
+            if( string.Compare( currentItem.Description, description, StringComparison.InvariantCulture ) != 0 )
             {
                 IMediaContainer ownedBy = DataService;
                 if( currentItem is IOwned )

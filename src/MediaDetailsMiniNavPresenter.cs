@@ -132,9 +132,9 @@ namespace FTM.UI.MediaModule
             {
                 IMedia firstMedia = media[0];
 
-                // If this is the first time we see some media, 
-                // select it but don't send the selection through event broker.
-                SelectMedia(firstMedia, (SelectedMedia == null));
+                // A changed selection is sent through the event broker, the first time too, so
+                // views that did not see it chosen (a revealed media) follow it.
+                SelectMedia(firstMedia);
             }
             else if (clearSelection)
             {

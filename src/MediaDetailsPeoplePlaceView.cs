@@ -538,7 +538,7 @@ namespace FTM.UI.MediaModule
 
 		private void ToggleControlStates(bool enabled)
 		{
-			toolStrip.Enabled = enabled;
+			toolStrip.Enabled = enabled && !_presenter.DataService.IsReadOnly;
 			lstLinks.Enabled = enabled;
 
 			panelWhatToDo.Enabled = enabled;

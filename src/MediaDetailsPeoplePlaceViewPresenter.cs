@@ -293,10 +293,11 @@ namespace FTM.UI.MediaModule
 
         internal async Task RefreshLinksListAsync()
         {
-            // With no media selected, the list is cleared and the view is emptied without any call
-            // to the data service.
+            // With no media selected, a pending refresh is cancelled, the list is cleared and the
+            // view is emptied without any call to the data service.
             if (!HasMedia)
             {
+                _lastTaskCancelToken?.Cancel();
                 SortedMediaLinksList = null;
                 View.RefreshLinksList();
                 return;

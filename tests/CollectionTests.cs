@@ -223,11 +223,15 @@ namespace MediaModule.Tests
                     Raise(find, "OnKeyDown", new KeyEventArgs(Keys.H));
                 };
                 Func<int> row = () => Rows(h).SelectedIndices.Count == 1 ? Rows(h).SelectedIndices[0] : -1;
+                // Rows 0 and 1 both start with "d": the first of them is found.
+                h.Data.AddCategory("Deeds");
                 Show(h, MediaListFilterType.MediaCategory);
                 type("wed");
-                Assert.True(h.Until(() => row() == 2 && Captions(h).SequenceEqual(new[] { "Wedding" })));
+                Assert.True(h.Until(() => row() == 3 && Captions(h).SequenceEqual(new[] { "Wedding" })));
+                type("d");
+                Assert.True(h.Until(() => row() == 0));
                 type("PORT");
-                Assert.True(h.Until(() => row() == 1));
+                Assert.True(h.Until(() => row() == 2));
 
                 Show(h, MediaListFilterType.LinkedPerson);
                 type("smi");

@@ -102,9 +102,10 @@ namespace MediaModule.Tests
 
                 var details = Details(h);
                 Assert.Equal("Church steps", Get<TextBox>(details, "textBoxDescription").Text);
-                Edit(h, details, "Wedding day", "June 1898", "Outside the church");
+                // A change of case alone is a change.
+                Edit(h, details, "Wedding day", "June 1898", "church STEPS");
                 saved = h.Saved(2);
-                Assert.Equal(new[] { "Wedding day", "June 1898", "Outside the church" }, new[] { (string)saved.Attribute("caption"), (string)saved.Attribute("date"), (string)saved.Element("description") });
+                Assert.Equal(new[] { "Wedding day", "June 1898", "church STEPS" }, new[] { (string)saved.Attribute("caption"), (string)saved.Attribute("date"), (string)saved.Element("description") });
 
                 h.Execute("Media_ViewCollection");
                 var facts = h.Find<MediaCollectionEditMediaView>();
@@ -218,6 +219,16 @@ namespace MediaModule.Tests
                     Assert.Equal(Path.GetDirectoryName(found), folder.Text);
                     Control pane = h.Find<SplitContainer>().Panel1;
                     Assert.True(pane.ClientRectangle.Contains(pane.RectangleToClient(folder.RectangleToScreen(folder.ClientRectangle))));
+
+                    // Closing the tree disposes the details view's watcher with the view.
+                    var watcher = (FileSystemWatcher)typeof(MediaDetailsEditMediaView).GetField("fileWatcher", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(h.Find<MediaDetailsEditMediaView>());
+                    bool disposed = false;
+                    watcher.Disposed += (s, e) => disposed = true;
+                    var events = new MediaCommandTests.Events();
+                    h.Root.Items.Add(events);
+                    events.Close();
+                    h.Pump();
+                    Assert.True(disposed);
                 });
             }
             finally
@@ -253,6 +264,10 @@ namespace MediaModule.Tests
 
                 var details = Details(h);
                 Assert.All(names, n => Assert.False(Get<Control>(details, n).Enabled, n));
+                // The links' toolbar stays off once the links have loaded.
+                var links = h.Find<MediaDetailsPeoplePlaceView>();
+                Assert.True(h.Until(() => Get<ListView>(links, "lstLinks").Enabled));
+                Assert.False(Get<ToolStrip>(links, "toolStrip").Enabled);
                 Assert.Equal(Host.Tree, File.ReadAllText(h.TreePath));
             }, readOnly: true);
         }

@@ -53,6 +53,7 @@ namespace MediaModule.Tests
             [EventPublication("GlobalRefresh")] public event EventHandler<EventArgs> Refresh;
             [EventPublication("FtmDatabaseClosing")] public event EventHandler<EventArgs> Closing;
             [EventPublication("MediaFilterCategorySelected")] public event EventHandler<EventArgs<string>> Category;
+            [EventPublication("MediaSelected")] public event EventHandler<MediaEventArgs> Selected;
 
             public void Add(IMedia m) => this.Added(this, new MediaEventArgs(new List<IMedia> { m }));
             public void Remove(IMedia m) => this.Removed(this, new MediaEventArgs(new List<IMedia> { m }));
@@ -61,6 +62,7 @@ namespace MediaModule.Tests
             public void RefreshAll() => this.Refresh(this, new EventArgs<RefreshType>(RefreshType.All));
             public void Close() => this.Closing(this, EventArgs.Empty);
             public void Filter(string category) => this.Category(this, new EventArgs<string>(category));
+            public void Deselect() => this.Selected(this, new MediaEventArgs(new List<IMedia>()));
         }
 
         private static Events Record(Host h)
@@ -322,18 +324,24 @@ namespace MediaModule.Tests
                 // Revealed from the details view with a category shown: back to all media, the item selected.
                 events.Filter("Weddings");
                 Assert.True(h.Until(() => Captions(h).Length == 0));
+                Func<string, bool> shown = caption => Selected(h).SequenceEqual(new[] { caption }) && h.Find<MediaCollectionEditMediaView>().Controls.Find("textBoxCaption", true)[0].Text == caption;
                 h.Item("menuViewDetails").PerformClick();
                 events.Show(census);
-                Assert.True(h.Until(() => Captions(h).Length == 6 && Selected(h).SequenceEqual(new[] { "Census 1911" })));
+                Assert.True(h.Until(() => Captions(h).Length == 6 && shown("Census 1911")));
                 Assert.NotNull(h.Find<MediaCollectionListView>());
+                // Revealed from details that shows other media: the edit pane follows too.
+                h.Item("menuViewDetails").PerformClick();
+                h.Pump();
+                events.Show(Media(h, "John Smith"));
+                Assert.True(h.Until(() => shown("John Smith")));
 
                 // A refresh in the details view runs the filter again: media added without an event count.
                 h.Data.AddMedia(NewFile(h, "quiet.png"), null);
                 h.Item("menuViewDetails").PerformClick();
                 h.Pump();
-                Assert.Equal("2 / 6", h.Item("lblPosition").Text);
+                Assert.Equal("4 / 6", h.Item("lblPosition").Text);
                 events.RefreshAll();
-                Assert.True(h.Until(() => h.Item("lblPosition").Text == "2 / 7"));
+                Assert.True(h.Until(() => h.Item("lblPosition").Text == "4 / 7"));
 
                 events.Close();
                 h.Pump();

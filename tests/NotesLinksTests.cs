@@ -279,6 +279,18 @@ namespace MediaModule.Tests
                 Assert.True(bottom.Contains(list) && !bottom.Contains(notesView));
                 Item(h.Find<MediaDetailsMiniNav>(), "btnNext").PerformClick();
                 Assert.True(h.Until(() => list.VirtualListSize == 1 && list.Items[0].Text == "Robert Smith" && links.Count == 1));
+
+                // Nothing selected while the links of the next media still load (the tree held
+                // by this thread): the list stays empty.
+                var events = new MediaCommandTests.Events();
+                h.Root.Items.Add(events);
+                lock (typeof(DataManager).GetField("Sync", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(h.Data))
+                {
+                    Item(h.Find<MediaDetailsMiniNav>(), "btnNext").PerformClick();
+                    events.Deselect();
+                }
+                h.Pump(500);
+                Assert.Equal(0, list.VirtualListSize);
             });
         }
 
