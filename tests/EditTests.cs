@@ -224,9 +224,7 @@ namespace MediaModule.Tests
                     var watcher = (FileSystemWatcher)typeof(MediaDetailsEditMediaView).GetField("fileWatcher", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(h.Find<MediaDetailsEditMediaView>());
                     bool disposed = false;
                     watcher.Disposed += (s, e) => disposed = true;
-                    var events = new MediaCommandTests.Events();
-                    h.Root.Items.Add(events);
-                    events.Close();
+                    MediaCommandTests.Record(h).Close();
                     h.Pump();
                     Assert.True(disposed);
                 });

@@ -65,7 +65,7 @@ namespace MediaModule.Tests
             public void Deselect() => this.Selected(this, new MediaEventArgs(new List<IMedia>()));
         }
 
-        private static Events Record(Host h)
+        internal static Events Record(Host h)
         {
             var events = new Events();
             h.Root.Items.Add(events);

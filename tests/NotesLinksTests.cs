@@ -282,8 +282,7 @@ namespace MediaModule.Tests
 
                 // Nothing selected while the links of the next media still load (the tree held
                 // by this thread): the list stays empty.
-                var events = new MediaCommandTests.Events();
-                h.Root.Items.Add(events);
+                var events = MediaCommandTests.Record(h);
                 lock (typeof(DataManager).GetField("Sync", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(h.Data))
                 {
                     Item(h.Find<MediaDetailsMiniNav>(), "btnNext").PerformClick();
