@@ -510,8 +510,7 @@ namespace FTM.UI.MediaModule
 
             // This runs when the data service has no IMediaManager. The history list is then built
             // from the current selection alone, and that selection is kept.
-            var dlist = new MediaList(selectedMedia);
-            this.mediaCollection.SortedList = new FtmMediaSortedFromList(dlist);
+            this.mediaCollection.SortedList = new FtmMediaSortedFromList(new MediaList(selectedMedia));
             this.mediaCollection.Selected = selectedMedia;
             this.OnMediaCollectionLoad();
         }
@@ -841,9 +840,7 @@ namespace FTM.UI.MediaModule
             //view menu
             this.viewMenuItem = new ToolStripMenuItem(Resources.Media_ViewMenuItemText);
             this.viewMenuItem.Enabled = this.WorkItem.RootWorkItem.Commands["Media_View"].Status == CommandStatus.Enabled;
-            // The shortcut is set as a combination of key flags, and the text shown beside the
-            // item is set separately below.
-            this.viewMenuItem.ShortcutKeys = Keys.Space | Keys.Control | Keys.ShiftKey | Keys.MButton;
+            this.viewMenuItem.ShortcutKeys = Keys.Control | Keys.D4;
             this.viewMenuItem.ShortcutKeyDisplayString = GlobalStrings.CtrlPlus + "4";
 
             this.WorkItem.RootWorkItem.Commands["Media_View"].AddInvoker(this.viewMenuItem, "Click");
@@ -971,7 +968,7 @@ namespace FTM.UI.MediaModule
             if (this.WorkItem.Status == WorkItemStatus.Active)
             {
                 WorkItem workItem = ((WorkItemActivationService)this.WorkItem.Services.Get<IWorkItemActivationService>()).ActiveWorkItem;
-                using ((new VolatileState(workItem.State)))
+                using (new VolatileState(workItem.State))
                 {
                     workItem.Commands["OpenAlbumWalkGallery"].Execute();
                 }
@@ -1129,7 +1126,7 @@ namespace FTM.UI.MediaModule
             WorkItem workItem = ((WorkItemActivationService)this.WorkItem.Services.Get<IWorkItemActivationService>()).ActiveWorkItem;
             // The root selection is hidden while the slideshow command runs, so the command does
             // not start from it.
-            var tempSelectedContainer = WorkItem.RootWorkItem.State["SelectedMedia"];
+            var selectedMedia = WorkItem.RootWorkItem.State["SelectedMedia"];
             WorkItem.RootWorkItem.State["SelectedMedia"] = null;
 
             using (new VolatileState(workItem.State))
@@ -1142,7 +1139,7 @@ namespace FTM.UI.MediaModule
             // The old selection is only put back when the command did not set a new one itself.
             if (WorkItem.RootWorkItem.State["SelectedMedia"] == null)
             {
-                WorkItem.RootWorkItem.State["SelectedMedia"] = tempSelectedContainer;
+                WorkItem.RootWorkItem.State["SelectedMedia"] = selectedMedia;
                 UpdateMenuCommands();
             }
         }
