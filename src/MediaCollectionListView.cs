@@ -171,7 +171,7 @@ namespace FTM.UI.MediaModule
         private void MediaCollectionListView_Load(object sender, EventArgs e)
         {
             // Starts on the first list type, the all media list.
-            cbxSort.SelectedIndex = 0; // by allmedia
+            cbxSort.SelectedIndex = (int)MediaListFilterType.All;
             UpdateCurrentlySelectedList(cbxSort.SelectedIndex);
         }
 
@@ -257,7 +257,7 @@ namespace FTM.UI.MediaModule
                         ShowColorCodingColumn = _presenter.GetShowColorCodingColumn();
                         break;
                     case MediaListFilterType.History:
-                        if (Equals(_presenter.historyItems.Count, 0))
+                        if (_presenter.historyItems.Count == 0)
                             _presenter.LoadHistoryList();
                         // History loads lazily only when empty; with an empty history after
                         // loading, the count of 0 becomes -1 here and 0 rows after the +1.
@@ -384,10 +384,8 @@ namespace FTM.UI.MediaModule
                         IMedia mediaItem = _presenter.historyItems[e.ItemIndex];
                         if (mediaItem != null)
                         {
-                            string tTip = _presenter.RetrieveToolTip(mediaItem.ID);
-                            string tText = mediaItem.ToString().Replace(Environment.NewLine, @" ");
-                            e.Item.Text = tText;
-                            e.Item.ToolTipText = tTip;
+                            e.Item.Text = mediaItem.ToString().Replace(Environment.NewLine, " ");
+                            e.Item.ToolTipText = _presenter.RetrieveToolTip(mediaItem.ID);
                             e.Item.Tag = mediaItem;
                         }
                     }
@@ -454,7 +452,7 @@ namespace FTM.UI.MediaModule
                             e.Item = new ListViewItem(sourceTitle);
                             e.Item.Tag = source;
                             e.Item.SubItems.Add(string.Empty);
-                            var hasMediaItems = (source as IMediaContainer)?.Media?.HasItems;
+                            var hasMediaItems = source.Media?.HasItems;
                             if (hasMediaItems.GetValueOrDefault())
                                 e.Item.ImageIndex = 0; //use gold
                                                        //cache the item
@@ -480,12 +478,12 @@ namespace FTM.UI.MediaModule
                             e.Item.Tag = person;
                             e.Item.ToolTipText = _presenter.BuildToolTip(person);
 
-                            var pcsi = new PersonColorSubItem((int)person.ID);
+                            var pcsi = new PersonColorSubItem(person.ID);
                             e.Item.SubItems.Add(pcsi);
 
                             if (ShowColorCodingColumn)
                             {
-                                var colorsTask = _presenter.GetColorsForPersonAsync((int)person.ID);
+                                var colorsTask = _presenter.GetColorsForPersonAsync(person.ID);
 
                                 // If colours are still loading, the row is drawn now and repainted
                                 // later; the handler checks that the list still exists and the row
@@ -517,7 +515,7 @@ namespace FTM.UI.MediaModule
                             }
 
                             //color the item if has media attached
-                            if ((person as IMediaContainer)?.Media is MediaManager linkedMedia && linkedMedia.Count > 0)
+                            if (person.Media is MediaManager linkedMedia && linkedMedia.Count > 0)
                                 e.Item.ImageIndex = 0; //use gold
                                                        //cache the item
                             _presenter.CachedPersonItems.Add(e.ItemIndex, e.Item);
@@ -542,7 +540,7 @@ namespace FTM.UI.MediaModule
                             e.Item.ToolTipText = _presenter.BuildToolTip(person);
 
                             //color the item if has media attached
-                            if ((person as IMediaContainer)?.Media is MediaManager linkedMedia && linkedMedia.Count > 0)
+                            if (person.Media is MediaManager linkedMedia && linkedMedia.Count > 0)
                                 e.Item.ImageIndex = 0; //use gold
                                                        //cache the item
                             _presenter.CachedFamilyItems.Add(e.ItemIndex, e.Item);
@@ -848,9 +846,9 @@ namespace FTM.UI.MediaModule
                 // carry into the other stack.
                 lstMedia.VirtualListSize = 0;                           //to prevent selected items remaining
                 var index = _selectedIndex;
-                // Index 1 is the category list, which returns to the presenter's current category
-                // instead of the last selected row.
-                if (cbxSort.SelectedIndex == 1)
+                // The category list returns to the presenter's current category instead of the
+                // last selected row.
+                if ((MediaListFilterType)cbxSort.SelectedIndex == MediaListFilterType.MediaCategory)
                     index = _presenter.CurrentCategory;
 
                 RefreshMediaList((MediaListFilterType)cbxSort.SelectedIndex, index, true);
@@ -896,9 +894,9 @@ namespace FTM.UI.MediaModule
 
             if (index < lstMedia.VirtualListSize - 1)
             {
-                // Index 4 is the immediate family list; every other case reads the linked person
-                // list, which the menu only allows for index 3.
-                var person = cbxSort.SelectedIndex == 4 ?
+                // Every other case reads the linked person list, the only other list the menu
+                // allows.
+                var person = (MediaListFilterType)cbxSort.SelectedIndex == MediaListFilterType.ImmediateFamily ?
                   _presenter.FamilyList[index] : _presenter.PersonList[index];
                 if (person != null)
                     _presenter.EditPerson(person);
@@ -950,7 +948,7 @@ namespace FTM.UI.MediaModule
 
             if (index < lstMedia.VirtualListSize - 1)
             {
-                var person = cbxSort.SelectedIndex == 4 ?
+                var person = (MediaListFilterType)cbxSort.SelectedIndex == MediaListFilterType.ImmediateFamily ?
                   _presenter.FamilyList[index] : _presenter.PersonList[index];
                 if (person != null)
                     _presenter.GotoPerson(person);

@@ -39,10 +39,8 @@ namespace FTM.UI.MediaModule
             set
             {
                 this.mediaView = value;
-                // DataService is cast straight to IMediaContainer, so the injected service must
-                // implement it or this setter throws; DataService must also already be injected
-                // when the view is assigned.
-                mediaView.MediaContainer = (IMediaContainer)DataService;
+                // DataService must already be injected when the view is assigned.
+                mediaView.MediaContainer = DataService;
                 // Adding the list view to the WorkItem lets it take part in the WorkItem's event
                 // subscriptions and lifetime.
                 WorkItem.Items.Add(mediaView);
@@ -159,8 +157,6 @@ namespace FTM.UI.MediaModule
 
             mediaView.ShowBusy(true);
 
-            // Passing true to UpdateCollection here and false on delete is the only difference
-            // between the two refresh paths.
             mediaView.MediaCollection.UpdateCollection(true).ContinueWith(task =>
             {
                 // The control is rebuilt before selecting so the new items exist when
@@ -309,11 +305,9 @@ namespace FTM.UI.MediaModule
                 if (!downloadAll)
                 {
                     // Filter citations.
-                    for (int i = citations.Count() - 1; i >= 0; i--)
+                    for (int i = citations.Count - 1; i >= 0; i--)
                     {
-                        // The as-cast assumes every citation is an IMediaContainer; one that is
-                        // not would throw on c.Media.
-                        var c = citations[i] as IMediaContainer;
+                        var c = citations[i];
                         bool hasMedia = false;
 
                         // A citation with no media stays in the list, as does one with any missing
