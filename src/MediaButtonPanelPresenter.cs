@@ -131,7 +131,7 @@ namespace FTM.UI.MediaModule
         {
             if (WorkItemStatus.Active == WorkItem.Status && HasSelectedMedia)
             {
-                InstrumentationTracer.TraceEvent(TraceEventType.Information, 3, "Media.Delete", null);
+                InstrumentationTracer.TraceEvent(TraceEventType.Information, (int)InstrumentationId.Media, "Media.Delete", null);
                 // This entry is written outside a VolatileState scope, so it stays in the work
                 // item state after the delete command runs.
                 WorkItem.State["SelectedMedia"] = SelectedMedia;
@@ -143,7 +143,7 @@ namespace FTM.UI.MediaModule
         {
             if (WorkItemStatus.Active == WorkItem.Status)
             {
-                InstrumentationTracer.TraceEvent(TraceEventType.Information, 3, "Media.Print", null);
+                InstrumentationTracer.TraceEvent(TraceEventType.Information, (int)InstrumentationId.Media, "Media.Print", null);
                 // VolatileState scopes the entries written below so they do not outlive the
                 // command; the command must read "SelectedMedia" before the using block ends.
                 using (new VolatileState(WorkItem.State))
@@ -221,7 +221,7 @@ namespace FTM.UI.MediaModule
         {
             if (WorkItemStatus.Active == WorkItem.Status)
             {
-                InstrumentationTracer.TraceEvent(TraceEventType.Information, 3, "Media.Add", null);
+                InstrumentationTracer.TraceEvent(TraceEventType.Information, (int)InstrumentationId.Media, "Media.Add", null);
                 using (new VolatileState(WorkItem.State))
                 {
                     // Both entries are set to null explicitly rather than left out, so any value
@@ -259,7 +259,7 @@ namespace FTM.UI.MediaModule
         {
             if (WorkItemStatus.Active == WorkItem.Status)
             {
-                InstrumentationTracer.TraceEvent(TraceEventType.Information, 3, "Media.Scan", null);
+                InstrumentationTracer.TraceEvent(TraceEventType.Information, (int)InstrumentationId.Media, "Media.Scan", null);
                 using (new VolatileState(WorkItem.State))
                 {
                     WorkItem.State["SelectedMediaContainer"] = null; // creates new media
@@ -272,7 +272,7 @@ namespace FTM.UI.MediaModule
         {
             if (WorkItemStatus.Active == WorkItem.Status)
             {
-                InstrumentationTracer.TraceEvent(TraceEventType.Information, 3, "Media.NewSmartStory", null);
+                InstrumentationTracer.TraceEvent(TraceEventType.Information, (int)InstrumentationId.Media, "Media.NewSmartStory", null);
                 using (new VolatileState(WorkItem.State))
                 {
                     WorkItem.State["SelectedMediaContainer"] = null; // creates new media

@@ -51,7 +51,7 @@ namespace FTM.UI.MediaModule
             SetDisplayColors();
         }
 
-        private void GreateWatermakrMediaPanel()
+        private void CreateWatermarkMediaPanel()
         {
             // wmDb is null when the data service is not a DataManager.
             IDbWatermarkManager wmDb = (viewPresenter.WorkItem.Services.Get<IDataService>() as DataManager)?.NextDB.DbWatermarkManager;
@@ -99,7 +99,7 @@ namespace FTM.UI.MediaModule
             // presenter's WorkItem, and ClearControls below dereferences _watermarkMediaPanelVm,
             // so it must exist before UpdateControls runs.
             if (_watermarkMediaPanelVm == null)
-                GreateWatermakrMediaPanel();
+                CreateWatermarkMediaPanel();
 
             UpdateControls();
         }
@@ -215,7 +215,7 @@ namespace FTM.UI.MediaModule
                 }
 
                 labelLocationPath.Text = path;
-                labelCategoriesList.Text = viewPresenter.BuildCateogyList();
+                labelCategoriesList.Text = viewPresenter.BuildCategoryList();
 
                 try
                 {
@@ -255,14 +255,14 @@ namespace FTM.UI.MediaModule
         {
             InstrumentationTracer.TraceEvent(
                 TraceEventType.Information,
-                3,
+                (int)InstrumentationId.Media,
                 "Media.Categorize",
                 null
             );
 
             viewPresenter.ShowCategoriesDialog();
             // The dialog may change the categories, so the list is rebuilt after it closes.
-            labelCategoriesList.Text = viewPresenter.BuildCateogyList();
+            labelCategoriesList.Text = viewPresenter.BuildCategoryList();
         }
 
         private void linkLabelFilename_LinkClicked(object sender, LinkLabelLinkClickedEventArgs args)

@@ -106,10 +106,9 @@ namespace FTM.UI.MediaModule
             // don't update the view if its the same media selected
             if (args.HasMedia && this.mediaItem != null)
             {
-                var id = this.mediaItem.ID;
                 // Media[0] may be null; the null-conditional makes the comparison fail, so a null
                 // first entry clears the selection below instead of throwing.
-                if (id == args.Media[0]?.ID)
+                if (this.mediaItem.ID == args.Media[0]?.ID)
                 {
                     return ;
                 }
@@ -227,7 +226,7 @@ namespace FTM.UI.MediaModule
         /// <summary>
         /// Build us a list of categories separted by ','
         /// </summary>
-        internal string BuildCateogyList()
+        internal string BuildCategoryList()
         {
             StringBuilder list = new StringBuilder();
 
@@ -449,7 +448,7 @@ namespace FTM.UI.MediaModule
             // check for changes before updating
             if (this.mediaItem.IsPrivate != isPrivate)
             {
-                InstrumentationTracer.TraceEvent(System.Diagnostics.TraceEventType.Information, 3, "Media.MarkPrivate", null);
+                InstrumentationTracer.TraceEvent(System.Diagnostics.TraceEventType.Information, (int)InstrumentationId.Media, "Media.MarkPrivate", null);
 
                 List<IMedia> mediaItems = new List<IMedia>();
                 mediaItems.Add(this.mediaItem);
@@ -497,7 +496,7 @@ namespace FTM.UI.MediaModule
             // check for changes before updating
             if (this.mediaItem.WatermarkId != watermarkId)
             {
-                InstrumentationTracer.TraceEvent(System.Diagnostics.TraceEventType.Information, 3, "Media.EditMediaWatermark", null);
+                InstrumentationTracer.TraceEvent(System.Diagnostics.TraceEventType.Information, (int)InstrumentationId.Media, "Media.EditMediaWatermark", null);
 
                 List<IMedia> mediaItems = new List<IMedia>();
                 mediaItems.Add(this.mediaItem);
@@ -531,7 +530,7 @@ namespace FTM.UI.MediaModule
             // No event is raised, and nothing is traced, when there are no subscribers.
             if (MediaChanged != null)
             {
-                InstrumentationTracer.TraceEvent(TraceEventType.Information, 3, "Media.Edit", null);
+                InstrumentationTracer.TraceEvent(TraceEventType.Information, (int)InstrumentationId.Media, "Media.Edit", null);
 
                 MediaEventArgs args = new MediaEventArgs(MediaEventArgs.MediaToList(mediaItem));
                 // The sender is this presenter so its own handlers recognise and skip the echo.

@@ -126,7 +126,7 @@ namespace FTM.UI.MediaModule
                 _notesView = _presenter.CreateNotesView();
             }
 
-            navItemNotes.Count = _presenter.SelectedMedia is INoteContainer source ? source.Notes?.Count ?? 0 : 0;
+            navItemNotes.Count = _presenter.SelectedMedia is INoteContainer noteContainer ? noteContainer.Notes?.Count ?? 0 : 0;
         }
 
         /// <summary>
@@ -359,7 +359,7 @@ namespace FTM.UI.MediaModule
             {
                 if (media != null && media.IsValid)
                 {
-                    if ((imgMedia.Image == null) | refresh)
+                    if (imgMedia.Image == null || refresh)
                     {
                         imgMedia.Image = ImageUtils.GetMediaImage(media);
                     }

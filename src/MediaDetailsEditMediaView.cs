@@ -94,12 +94,12 @@ namespace FTM.UI.MediaModule
 			SetDisplayColors();
 		}
 
-        private void GreateWatermakrMediaPanel()
+        private void CreateWatermarkMediaPanel()
         {
             // The cast yields null when the data service is not a DataManager, so the view model
             // then receives a null watermark manager.
-            IDbWatermarkManager дbWatermarkManager = (viewPresenter.WorkItem.Services.Get<IDataService>() as DataManager)?.NextDB.DbWatermarkManager;
-            _watermarkMediaPanelVm = new WatermarkMediaPanelVm(дbWatermarkManager, viewPresenter.WorkItem, true);  //usedInPopup:true - скроет список водяных знаков пустым текстом
+            IDbWatermarkManager dbWatermarkManager = (viewPresenter.WorkItem.Services.Get<IDataService>() as DataManager)?.NextDB.DbWatermarkManager;
+            _watermarkMediaPanelVm = new WatermarkMediaPanelVm(dbWatermarkManager, viewPresenter.WorkItem, true);  //usedInPopup:true - скроет список водяных знаков пустым текстом
             WatermarkMediaPanel watermarkMediaPanel = new WatermarkMediaPanel() {DataContext = _watermarkMediaPanelVm};
             hostWatermarkMediaPanel.Child = watermarkMediaPanel;
             _watermarkMediaPanelVm.PropertyChanged += _watermarkMediaPanelVm_PropertyChanged;
@@ -140,7 +140,7 @@ namespace FTM.UI.MediaModule
             // and services.
             if (_watermarkMediaPanelVm == null)
             {
-                GreateWatermakrMediaPanel();
+                CreateWatermarkMediaPanel();
             }
 
             UpdateControls();
@@ -238,8 +238,7 @@ namespace FTM.UI.MediaModule
                 albumWalkTranscriptDeckWorkspace.Close(smartPart);
                 viewPresenter.WorkItem.Items.Remove(smartPart);
 
-                IDisposable dispose = smartPart as IDisposable;
-                dispose?.Dispose();
+                smartPart.Dispose();
             }
         }
 
@@ -340,7 +339,7 @@ namespace FTM.UI.MediaModule
 				}
 
 				// 3. Update categories list.
-				labelCategoriesList.Text = viewPresenter.BuildCateogyList();
+				labelCategoriesList.Text = viewPresenter.BuildCategoryList();
 			
 				// 4. File change monitor.
 				fileWatcher.Filter = fileName;
@@ -382,7 +381,7 @@ namespace FTM.UI.MediaModule
 		{
 			viewPresenter.ShowCategoriesDialog();
 			// The list is rebuilt after the dialog closes, whatever the user chose there.
-			labelCategoriesList.Text = viewPresenter.BuildCateogyList();
+			labelCategoriesList.Text = viewPresenter.BuildCategoryList();
 		}
 
 		private void textBoxCaption_Leave(object sender, EventArgs args)

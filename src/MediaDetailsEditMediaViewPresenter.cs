@@ -229,7 +229,7 @@ namespace FTM.UI.MediaModule
         /// Returns the categories joined with ", ". For example, "A" and "B" become "A, B", and no
         /// item or no categories gives an empty string.
         /// </summary>
-        internal string BuildCateogyList()
+        internal string BuildCategoryList()
         {
             StringBuilder sb = new StringBuilder();
             int lengthWithNoTrailingSeparator = 0;
@@ -253,7 +253,7 @@ namespace FTM.UI.MediaModule
 
         internal void ShowCategoriesDialog()
         {
-            InstrumentationTracer.TraceEvent( TraceEventType.Information, 3, "Media.Categorize" );
+            InstrumentationTracer.TraceEvent( TraceEventType.Information, (int)InstrumentationId.Media, "Media.Categorize" );
 
             // VolatileState scopes the values set below to this command run. currentItem must not
             // be null here.
@@ -268,7 +268,7 @@ namespace FTM.UI.MediaModule
 
         internal void OpenMediaItem()
         {
-            InstrumentationTracer.TraceEvent( TraceEventType.Information, 3, "Media.Open" );
+            InstrumentationTracer.TraceEvent( TraceEventType.Information, (int)InstrumentationId.Media, "Media.Open" );
 
             // If the currently selected media exists
             if( currentItem != null && !string.IsNullOrEmpty( currentItem.Filename ) && File.Exists( currentItem.Filename ) )
@@ -279,7 +279,7 @@ namespace FTM.UI.MediaModule
                     this.WorkItem.Commands["MediaOpenMedia"].Execute();
                 }
             }
-            else if( FindMediaHelper.FindMedia( this.WorkItem.RootWorkItem, currentItem ) == true )
+            else if( FindMediaHelper.FindMedia( this.WorkItem.RootWorkItem, currentItem ) )
             {
                 this.OnMediaChanged( currentItem, true );
                 View.UpdateView();
@@ -375,7 +375,7 @@ namespace FTM.UI.MediaModule
         {
             if( currentItem.IsPrivate != isPrivate )
             {
-                InstrumentationTracer.TraceEvent( TraceEventType.Information, 3, "Media.MarkPrivate" );
+                InstrumentationTracer.TraceEvent( TraceEventType.Information, (int)InstrumentationId.Media, "Media.MarkPrivate" );
                 IMediaContainer ownedBy = DataService;
                 if( currentItem is IOwned )
                 {
@@ -401,7 +401,7 @@ namespace FTM.UI.MediaModule
             // Nullable comparison, so changing between null and a value counts as a change.
             if( currentItem.WatermarkId != watermarkId )
             {
-                InstrumentationTracer.TraceEvent( TraceEventType.Information, 3, "Media.EditMediaWatermark" );
+                InstrumentationTracer.TraceEvent( TraceEventType.Information, (int)InstrumentationId.Media, "Media.EditMediaWatermark" );
                 IMediaContainer ownedBy = DataService;
                 if( currentItem is IOwned )
                 {
