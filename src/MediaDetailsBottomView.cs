@@ -190,7 +190,7 @@ namespace FTM.UI.MediaModule
         {
         }
 
-        private void ArtifactDetailsBottomView_SizeChanged(object sender, EventArgs e)
+        private void MediaDetailsBottomView_SizeChanged(object sender, EventArgs e)
         {
         }
 
@@ -359,7 +359,7 @@ namespace FTM.UI.MediaModule
             this.Controls.Add(this.buttonUpDown);
             resources.ApplyResources(this, "$this");
             this.Name = "MediaDetailsBottomView";
-            this.SizeChanged += new System.EventHandler(this.ArtifactDetailsBottomView_SizeChanged);
+            this.SizeChanged += new System.EventHandler(this.MediaDetailsBottomView_SizeChanged);
             this.ResumeLayout(false);
 
         }

@@ -60,10 +60,7 @@ namespace FTM.UI.MediaModule
         #region Constructor
 
         public MediaDetailsMiniNavPresenter()
-            : base()
         {
-
-            return;
         }
 
         public override void OnBuiltUp(string id)
@@ -293,8 +290,6 @@ namespace FTM.UI.MediaModule
                     MediaSelected.Raise(this, new MediaEventArgs(MediaCollection.MediaToList(media)));
                 }
             }
-
-            return;
         }
 
         private void OnMediaCommandStateChanged()
@@ -315,8 +310,6 @@ namespace FTM.UI.MediaModule
 
                 MediaCommandStateChanged(this, new FTM.Shared.EventArgs<MediaCommandStateEventArgs>(state));
             }
-
-            return;
         }
 
         private void OnMediaCategorySelected(Object viewBy, Object selectedIndex)
@@ -324,8 +317,6 @@ namespace FTM.UI.MediaModule
             // Both values go through Convert.ToInt32, which turns null into 0 and throws on
             // anything that cannot be converted.
             MediaCategorySelected.Raise(this, new FTM.Shared.EventArgs<Tuple<int, int>>(Tuple.Create(Convert.ToInt32(viewBy), Convert.ToInt32(selectedIndex))));
-
-            return;
         }
 
         #endregion

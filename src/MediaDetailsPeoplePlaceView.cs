@@ -315,8 +315,7 @@ namespace FTM.UI.MediaModule
 						// truncate
 						CitationFormatInfo ri = (CitationFormatInfo)CitationFormatInfo.Default.Clone();
 						ri.Options &= ~RtfFormatInfo.FormatOptions.IncludeMediaRefsMask;
-						IFormattableEx sv = citation;
-						t_lvi.SubItems[colLink.Index].Text = M::Utils.StringUtils.TruncateDisplayString(sv.ToString("FRN", ri));
+						t_lvi.SubItems[colLink.Index].Text = M::Utils.StringUtils.TruncateDisplayString(citation.ToString("FRN", ri));
 						
 						t_lvi.ImageIndex = imageList.Images.IndexOfKey("source");
 						t_lvi.ToolTipText = t_lvi.SubItems[colLink.Index].Text;

@@ -56,7 +56,7 @@ namespace FTM.UI.MediaModule
         {
             get
             {
-                return (_selectedMedia != null && _selectedMedia.Count > 0 && _selectedMedia[0] != null) ? true : false;
+                return (_selectedMedia != null && _selectedMedia.Count > 0 && _selectedMedia[0] != null);
             }
         }
         public IMediaLinksSortedByOwnerList SortedMediaLinksList
@@ -164,7 +164,7 @@ namespace FTM.UI.MediaModule
                         var person = item as IPerson;
                         if (person != null)
                         {
-                            int idx = SortedMediaLinksList.FindFirstPersonIndex((int)person.ID);
+                            int idx = SortedMediaLinksList.FindFirstPersonIndex(person.ID);
                             if (idx >= 0)
                             {
                                 View.SelectListItem(idx);
@@ -544,8 +544,7 @@ namespace FTM.UI.MediaModule
 
         internal IFact GetFactObject(MediaLinkData item)
         {
-            IFact fact = DataService.Facts.Get((FactID)item.FactId);
-            return fact;
+            return DataService.Facts.Get((FactID)item.FactId);
         }
         #endregion
 
