@@ -381,14 +381,15 @@ namespace FTM.UI.MediaModule
                     // A missing or empty endpoint location silently shows nothing.
                     if (endpoint != null && !string.IsNullOrEmpty(endpoint.Location))
                     {
-                        var mediaInfoDialog = new ModalBrowserDialog
+                        using (var mediaInfoDialog = new ModalBrowserDialog
                         {
                             Location = endpoint.Location,
                             Width = 600,
                             Height = 500,
-                        };
-                        mediaInfoDialog.ShowDialog();
-                        mediaInfoDialog.Dispose();
+                        })
+                        {
+                            mediaInfoDialog.ShowDialog();
+                        }
                     }
                 }
             }
